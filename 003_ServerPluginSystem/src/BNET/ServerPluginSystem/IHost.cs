@@ -1,0 +1,8 @@
+namespace ServerPluginSystem
+{
+    public interface IHost
+    {
+        object Server { get; set; }
+        void SendingPacket(object Packet);
+    }
+}
