@@ -15,7 +15,7 @@ namespace IxvirenServer
 
         private void LoadPlugins()
         {
-            m_Plugins = ServerPluginSystem.Functions.GetPlugins<ServerPluginSystem.IServer>(string.Format("{0}\\{1}", Environment.CurrentDirectory, "Servers"));
+            m_Plugins = ServerPluginSystem.Functions.GetPlugins<ServerPluginSystem.IServer>(System.IO.Path.Combine(Environment.CurrentDirectory, "Servers"));
             foreach (var P in m_Plugins)
             {
                 try
@@ -35,8 +35,8 @@ namespace IxvirenServer
         {
             Core.Main = this;
             this.Text = "Ixviren Server";
-            ServerPluginSystem.Functions.CreateFolderIfNotExist(string.Format("{0}\\Files", Environment.CurrentDirectory));
-            ServerPluginSystem.Functions.CreateFolderIfNotExist(string.Format("{0}\\Servers", Environment.CurrentDirectory));
+            ServerPluginSystem.Functions.CreateFolderIfNotExist(System.IO.Path.Combine(Environment.CurrentDirectory, "Files"));
+            ServerPluginSystem.Functions.CreateFolderIfNotExist(System.IO.Path.Combine(Environment.CurrentDirectory, "Servers"));
             LoadPlugins();
             ucListView1.SetStatus(string.Format("Servers"));
             ucListView1.lstView.Columns[0].Text = "Server";

@@ -16,7 +16,7 @@ namespace BellaRio
 		{
 			if(m_Settings == null)
 			{
-				string path = String.Format(@"{0}\Files\IxvirenQueueServer.xml", Environment.CurrentDirectory);
+				string path = System.IO.Path.Combine(Environment.CurrentDirectory, "Files", "IxvirenQueueServer.xml");
 				m_Settings = new ServerSettings
 					{
 						Port = 54321,
