@@ -20,6 +20,7 @@ namespace IxvirenServer.Tests
     {
         public static readonly string PluginFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Servers");
         static int m_Port;
+        public static string StartLog;
 
         public static int FreePort()
         {
@@ -60,6 +61,7 @@ namespace IxvirenServer.Tests
                         ui.SetApartmentState(ApartmentState.STA);
                         ui.Start();
                         WaitFor(() => Core.Main != null && Core.Main.IsHandleCreated && UI(() => Core.Main.rtb.rtb.Text).Contains("listening"));
+                        StartLog = UI(() => Core.Main.rtb.rtb.Text);
                         m_Port = port;
                     }
                     return m_Port;

@@ -13,6 +13,7 @@ namespace IxvirenServer
 
         public void SendingPacket(object Packet)
         {
+            Core.Main.rtb.rtbADD(System.Drawing.Color.LightGreen, Packet);
         }
 
         public object Server

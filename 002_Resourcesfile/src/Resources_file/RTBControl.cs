@@ -108,7 +108,7 @@ namespace IxvirenServer
                         }
                     }
 
-                    if (this.rtbMain.Lines.Length >= this.LineLimit)
+                    while (this.rtbMain.Lines.Length >= this.LineLimit)
                     {
                         int LastLine = this.rtbMain.Text.IndexOf('\n') + 2;
                         this.rtbMain.SelectionStart = 0;
