@@ -154,12 +154,11 @@ namespace SocketLibrary
                 return;
             }
             m_Active = true;
-            int i = 0;
             try
             {
-                while (i != WorkerSockets.Count)
+                foreach (int i in new List<int>(WorkerSockets.Keys))
                 {
-                    IpData ip = (IpData)m_IpData[RemoteIP(WorkerSockets[i].socket)];
+                    IpData ip = WorkerSockets[i].ip;
                     if (ip.IsIPBanned())
                     {
                         WorkerSockets[i].socket.Shutdown(SocketShutdown.Both);
@@ -173,7 +172,6 @@ namespace SocketLibrary
                             WorkerSockets[i].socket.Shutdown(SocketShutdown.Both);
                             passClientDisconnected(i);
                         }
-                        i++;
                     }
                 }
             }
@@ -219,7 +217,7 @@ namespace SocketLibrary
         {
             try
             {
-                IpData ip = (IpData)m_IpData[RemoteIP(WorkerSockets[index].socket)];
+                IpData ip = WorkerSockets[index].ip;
                 ip.Sockets.Remove(WorkerSockets[index]);
                 ip.CurrentConnections -= 1;
                 if (!m_OpenClients.Contains(index))
@@ -442,7 +440,7 @@ namespace SocketLibrary
                 System.Array.Copy(theSockId.databuffer, 0, theSockId.tempbuffer, prevLen, iRx);
 
                 int i = 0;
-                if (theSockId.tempbuffer.Length > 3)
+                if (theSockId.tempbuffer.Length > m_LenStart + 1)
                 {
                     i = BitConverter.ToInt16(theSockId.tempbuffer, m_LenStart);
                 }
@@ -454,7 +452,7 @@ namespace SocketLibrary
                     WaitForData(theSockId);
                     return;
                 }
-                while (theSockId.tempbuffer.Length > 3 && theSockId.tempbuffer.Length >= i && i > 0)
+                while (theSockId.tempbuffer.Length > m_LenStart + 1 && theSockId.tempbuffer.Length >= i && i > 0)
                 {
                     byte[] data = new byte[i];
                     System.Array.Copy(theSockId.tempbuffer, 0, data, 0, i);
@@ -464,7 +462,7 @@ namespace SocketLibrary
 
                     passDataReceived(theSockId.socket, theSockId.index, data, ip);
 
-                    if (theSockId.tempbuffer.Length > 3)
+                    if (theSockId.tempbuffer.Length > m_LenStart + 1)
                     {
                         i = BitConverter.ToInt16(theSockId.tempbuffer, m_LenStart);
                     }
