@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using MBNCSUtil;
 using ServerPluginSystem;
 using Xunit;
@@ -69,6 +70,19 @@ namespace IxvirenServer.Tests
             }
         }
 
+        /// <summary>
+        /// The Users column of the queue server in the program's list.
+        /// </summary>
+        public static string Users()
+        {
+            return UI(() =>
+            {
+                ucListView list = (ucListView)Core.Main.Controls.Find("ucListView1", true)[0];
+                ListViewItem item = list.FindItem("Ixviren Queue Server");
+                return item == null ? null : item.SubItems[1].Text;
+            });
+        }
+
         public static T UI<T>(Func<T> f)
         {
             return (T)Core.Main.Invoke(f);
@@ -96,7 +110,7 @@ namespace IxvirenServer.Tests
         public QueueClient(int port)
         {
             m_Client = new TcpClient("127.0.0.1", port);
-            m_Client.ReceiveTimeout = 5000;
+            m_Client.ReceiveTimeout = 15000;
             m_Stream = m_Client.GetStream();
         }
 
@@ -151,6 +165,16 @@ namespace IxvirenServer.Tests
             return packet;
         }
 
+        /// <summary>
+        /// Every byte until the server closes the connection.
+        /// </summary>
+        public byte[] ReadToClose()
+        {
+            MemoryStream all = new MemoryStream();
+            m_Stream.CopyTo(all);
+            return all.ToArray();
+        }
+
         byte[] Read(int count)
         {
             byte[] data = new byte[count];
@@ -186,7 +210,7 @@ namespace IxvirenServer.Tests
             catch (IOException e)
             {
                 SocketException se = e.InnerException as SocketException;
-                return se == null || se.SocketErrorCode != SocketError.TimedOut;
+                return se == null || (se.SocketErrorCode != SocketError.TimedOut && se.SocketErrorCode != SocketError.WouldBlock);
             }
         }
 

@@ -12,6 +12,7 @@ namespace BellaRio
 
 		public int Position;
 		public ArrayList Queues = new ArrayList();
+		private object m_LockPosition = new object();
 
 		public string password = null;
 
@@ -44,21 +45,24 @@ namespace BellaRio
 		private void HandleMessage(object data)
 		{
 			string message = (string) data;
-			try
+			lock(m_LockPosition)
 			{
-				if(Position >= Queues.Count)
+				try
 				{
-					Position = 0;
-				}
+					if(Position >= Queues.Count)
+					{
+						Position = 0;
+					}
 
-				QueueData q = (QueueData) Queues[Position];
-				DataBuffer dBuffer = new DataBuffer();
-				dBuffer.InsertCString(message);
-				m_Main.SendPacket(q.socket, q.index, 0x02, dBuffer);
-				Position++;
-			}
-			catch
-			{
+					QueueData q = (QueueData) Queues[Position];
+					DataBuffer dBuffer = new DataBuffer();
+					dBuffer.InsertCString(message);
+					m_Main.SendPacket(q.socket, q.index, 0x02, dBuffer);
+					Position++;
+				}
+				catch
+				{
+				}
 			}
 		}
 

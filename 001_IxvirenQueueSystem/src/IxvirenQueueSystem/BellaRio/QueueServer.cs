@@ -84,10 +84,11 @@ namespace BellaRio
 			string packet = "You have reached your max allowed connections.";
 			MBNCSUtil.DataBuffer buf = new MBNCSUtil.DataBuffer();
 
-			buf.InsertInt16(Convert.ToInt16(packet.Length + 3));
+			buf.InsertInt16(Convert.ToInt16(packet.Length + 4));
 			buf.InsertByte(0x05);
 			buf.InsertCString(packet);
 			((ASyncServer)host.Server).MaxConnectionsPacket = buf.GetData();
+			((ASyncServer)host.Server).MaxConnections = m_Settings.MaxConnectionsPerIP;
 		}
 		#endregion
 	}
