@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
+using System.Net.Sockets;
 using System.Threading;
 using MBNCSUtil;
 using SocketLibrary;
@@ -53,7 +54,9 @@ namespace IxvirenServer.Tests
                 client.SendRaw(two);
                 AssertReceived(msg, clear);
 
-                client.SendRaw(new byte[] { msg[0], msg[1] });
+                client.SendRaw(new byte[] { msg[0] });
+                Thread.Sleep(200);
+                client.SendRaw(new byte[] { msg[1] });
                 Thread.Sleep(200);
                 client.SendRaw(msg.Skip(2).ToArray());
                 AssertReceived(msg);
@@ -62,6 +65,9 @@ namespace IxvirenServer.Tests
                 AssertReceived(clear);
                 client.SendRaw(msg);
                 AssertReceived(msg);
+
+                client.SendRaw(new byte[] { 0, 0, 0x02 });
+                Assert.True(client.IsClosed());
             }
         }
 
@@ -85,11 +91,14 @@ namespace IxvirenServer.Tests
             using (QueueClient b = new QueueClient(m_Port))
             {
                 TestProgram.WaitFor(() => m_Server.WorkerSockets.Count == 2);
+                Socket aSocket = m_Server.WorkerSockets[0].socket, bSocket = m_Server.WorkerSockets[1].socket;
                 a.Dispose();
                 TestProgram.WaitFor(() => m_Server.WorkerSockets.Count == 1);
                 m_Server.WorkerSockets[1].lastActive = DateTime.Now.AddMinutes(-2);
                 TestProgram.WaitFor(() => m_Server.WorkerSockets.Count == 0, 25);
                 Assert.True(b.IsClosed());
+                Assert.Throws<ObjectDisposedException>(() => aSocket.Available);
+                Assert.Throws<ObjectDisposedException>(() => bSocket.Available);
             }
         }
 

@@ -156,21 +156,24 @@ namespace SocketLibrary
             m_Active = true;
             try
             {
-                foreach (int i in new List<int>(WorkerSockets.Keys))
+                lock (lockWorkers)
                 {
-                    IpData ip = WorkerSockets[i].ip;
-                    if (ip.IsIPBanned())
+                    foreach (int i in new List<int>(WorkerSockets.Keys))
                     {
-                        WorkerSockets[i].socket.Shutdown(SocketShutdown.Both);
-                        passClientDisconnected(i);
-                    }
-                    else
-                    {
-                        TimeSpan ts = TimeSpan.FromTicks(DateTime.Now.Ticks - WorkerSockets[i].lastActive.Ticks);
-                        if (ts.TotalMinutes > 1)
+                        IpData ip = WorkerSockets[i].ip;
+                        if (ip.IsIPBanned())
                         {
-                            WorkerSockets[i].socket.Shutdown(SocketShutdown.Both);
+                            WorkerSockets[i].socket.Close();
                             passClientDisconnected(i);
+                        }
+                        else
+                        {
+                            TimeSpan ts = TimeSpan.FromTicks(DateTime.Now.Ticks - WorkerSockets[i].lastActive.Ticks);
+                            if (ts.TotalMinutes > 1)
+                            {
+                                WorkerSockets[i].socket.Close();
+                                passClientDisconnected(i);
+                            }
                         }
                     }
                 }
@@ -217,13 +220,16 @@ namespace SocketLibrary
         {
             try
             {
-                IpData ip = WorkerSockets[index].ip;
-                ip.Sockets.Remove(WorkerSockets[index]);
-                ip.CurrentConnections -= 1;
-                if (!m_OpenClients.Contains(index))
+                lock (lockWorkers)
                 {
-                    m_OpenClients.Add(index);
-                    WorkerSockets.Remove(index);
+                    IpData ip = WorkerSockets[index].ip;
+                    ip.Sockets.Remove(WorkerSockets[index]);
+                    ip.CurrentConnections -= 1;
+                    if (!m_OpenClients.Contains(index))
+                    {
+                        m_OpenClients.Add(index);
+                        WorkerSockets.Remove(index);
+                    }
                 }
                 if (Event_ClientDisconnected != null)
                 {
@@ -319,7 +325,11 @@ namespace SocketLibrary
         {
             try
             {
-                int index = CreateClient(asyn);
+                int index;
+                lock (lockWorkers)
+                {
+                    index = CreateClient(asyn);
+                }
                 if (index == -1)
                 {
                     return;
@@ -329,10 +339,10 @@ namespace SocketLibrary
                 WaitForData(theSocPkt);
 
                 passClientConnected(index);
-                m_MainSocket.BeginAccept(new AsyncCallback(OnClientConnect), null);
             }
             catch (ObjectDisposedException)
             {
+                return;
             }
             catch (SocketException)
             {
@@ -340,6 +350,7 @@ namespace SocketLibrary
             catch (Exception)
             {
             }
+            m_MainSocket.BeginAccept(new AsyncCallback(OnClientConnect), null);
         }
 
         public void WaitForData(SocketPacket sckPck)
@@ -356,12 +367,16 @@ namespace SocketLibrary
                     sckPck.socket.Send(this.MaxConnectionsPacket);
                 }
                 sckPck.socket.Shutdown(SocketShutdown.Both);
+                sckPck.socket.Close();
                 passClientDisconnected(sckPck.index);
+                return;
             }
             if (ip.IsIPBanned())
             {
                 sckPck.socket.Shutdown(SocketShutdown.Both);
+                sckPck.socket.Close();
                 passClientDisconnected(sckPck.index);
+                return;
             }
             try
             {
@@ -390,6 +405,7 @@ namespace SocketLibrary
             IpData ip = (IpData)m_IpData[RemoteIP(theSockId.socket)];
             if (ip.IsIPBanned())
             {
+                theSockId.socket.Close();
                 passClientDisconnected(theSockId.index);
                 return;
             }
@@ -415,6 +431,7 @@ namespace SocketLibrary
             }
             catch (SocketException se)
             {
+                theSockId.socket.Close();
                 passClientDisconnected(theSockId.index);
 
                 passSocketException(se);
@@ -430,6 +447,7 @@ namespace SocketLibrary
 
             if (iRx == 0)
             {
+                theSockId.socket.Close();
                 passClientDisconnected(theSockId.index);
 
                 return;
@@ -446,8 +464,6 @@ namespace SocketLibrary
                 }
                 else
                 {
-                    passDataReceived(theSockId.socket, theSockId.index, theSockId.tempbuffer, ip);
-
                     theSockId.databuffer = new byte[512];
                     WaitForData(theSockId);
                     return;
@@ -466,6 +482,12 @@ namespace SocketLibrary
                     {
                         i = BitConverter.ToInt16(theSockId.tempbuffer, m_LenStart);
                     }
+                }
+                if (i <= 0)
+                {
+                    theSockId.socket.Close();
+                    passClientDisconnected(theSockId.index);
+                    return;
                 }
             }
             theSockId.databuffer = new byte[512];
