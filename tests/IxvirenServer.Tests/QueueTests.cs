@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
-using System.Linq;
-using System.Net.NetworkInformation;
 using MBNCSUtil;
 using Xunit;
 
@@ -76,16 +73,10 @@ namespace IxvirenServer.Tests
         public void Settings_PortAndMaxConnectionsPerIPTakeEffect()
         {
             int port = TestProgram.FreePort();
-            string dir = TestProgram.WorkFolder(port, 2);
-            ProcessStartInfo start = new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IxvirenServer.exe"));
-            start.WorkingDirectory = dir;
-            start.UseShellExecute = false;
-            using (Process program = Process.Start(start))
+            using (Process program = TestProgram.Start(port, 2))
             {
                 try
                 {
-                    // no connection before it listens: one to a free port may connect to itself
-                    TestProgram.WaitFor(() => IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(e => e.Port == port), 30);
                     QueueClient first = new QueueClient(port);
                     // the plug-in is initialized just after the server listens: wait for a join to be answered
                     first.Join("a", "limit", "pw", true);

@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
@@ -68,6 +70,20 @@ namespace IxvirenServer.Tests
                     return m_Port;
                 }
             }
+        }
+
+        /// <summary>
+        /// The program as its own process, in a working folder of its own, once it listens on the port.
+        /// </summary>
+        public static Process Start(int port, int maxConnectionsPerIP)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IxvirenServer.exe"));
+            start.WorkingDirectory = WorkFolder(port, maxConnectionsPerIP);
+            start.UseShellExecute = false;
+            Process program = Process.Start(start);
+            // no connection before it listens: one to a free port may connect to itself
+            WaitFor(() => IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(e => e.Port == port), 30);
+            return program;
         }
 
         /// <summary>

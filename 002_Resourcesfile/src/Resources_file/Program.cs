@@ -14,6 +14,7 @@ namespace IxvirenServer
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new MainForm());
+            Environment.Exit(0);
         }
     }
 }

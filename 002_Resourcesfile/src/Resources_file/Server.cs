@@ -40,7 +40,6 @@ namespace IxvirenServer
         void frm_FormClosing(object sender, FormClosingEventArgs e)
         {
             m_PacketHandler.Shutdown();
-            Environment.Exit(1);
         }
 
         void m_Server_Event_TimerElapsed()

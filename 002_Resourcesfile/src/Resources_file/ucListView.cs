@@ -63,11 +63,11 @@ namespace IxvirenServer
                 }));
                 return;
             }
-            if (lstControl.Items.Count < index)
-                index = lstControl.Items.Count;
             ListViewItem i2 = this.FindItem(item.Name);
             if (i2 != null)
                 lstControl.Items.Remove(i2);
+            if (lstControl.Items.Count < index)
+                index = lstControl.Items.Count;
             this.lstControl.Items.Insert(index, item);
             UpdateCount();
         }
