@@ -64,6 +64,7 @@ namespace IxvirenServer.Tests
                 Assert.True(a.Expect(0x03).ReadBoolean());
             }
             TestProgram.WaitFor(() => TestProgram.Users() == "0");
+            Refused(port, "nonops", false);
             using (QueueClient c = Joined(port, "c", "walk", "other", true))
             {
             }

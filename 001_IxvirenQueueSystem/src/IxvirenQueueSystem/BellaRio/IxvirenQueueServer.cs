@@ -103,7 +103,8 @@ namespace BellaRio
 			byte id = dr.ReadByte();
 			if(m_Packets.ContainsKey(id))
 			{
-				ThreadPool.QueueUserWorkItem(m_Packets[id], new PacketData(sck, index, dr, (IpData) ip));
+				WaitCallback handler = m_Packets[id];
+				ThreadPool.QueueUserWorkItem(delegate(object o) { lock(m_LockData) { handler(o); } }, new PacketData(sck, index, dr, (IpData) ip));
 			}
 		}
 		#endregion
@@ -160,7 +161,7 @@ namespace BellaRio
 				catch{}
 			}
 
-			bool result = q.CanJoin(password);
+			bool result = qData.IsOps && q.CanJoin(password);
 			if(!qData.IsOps)
 			{
 				if(result)
@@ -257,13 +258,16 @@ namespace BellaRio
 
 		public void Clean(int index)
 		{
-			if(DataList.ContainsKey(index))
+			lock(m_LockData)
 			{
-				if(ChannelList.ContainsKey(DataList[index].Channel))
+				if(DataList.ContainsKey(index))
 				{
-					ChannelList[DataList[index].Channel].RemoveUser(DataList[index]);
+					if(ChannelList.ContainsKey(DataList[index].Channel))
+					{
+						ChannelList[DataList[index].Channel].RemoveUser(DataList[index]);
+					}
+					DataList.Remove(index);
 				}
-				DataList.Remove(index);
 			}
 		}
 		#endregion
@@ -278,8 +282,8 @@ namespace BellaRio
 		{
 			if(!IsProcessing)
 			{
-				ThreadPool.QueueUserWorkItem(new WaitCallback(DoActive));
 				IsProcessing = true;
+				ThreadPool.QueueUserWorkItem(new WaitCallback(DoActive));
 			}
 		}
 
@@ -289,11 +293,14 @@ namespace BellaRio
 		{
 			try
 			{
-				foreach(QueueData qD in new List<QueueData>(DataList.Values))
+				lock(m_LockData)
 				{
-					if(TimeSpan.FromTicks(DateTime.Now.Ticks - qD.LastActive.Ticks).TotalSeconds > 10)
+					foreach(QueueData qD in new List<QueueData>(DataList.Values))
 					{
-						this.SendPacket(qD.socket, qD.index, 0x00, new DataBuffer());
+						if(TimeSpan.FromTicks(DateTime.Now.Ticks - qD.LastActive.Ticks).TotalSeconds > 10)
+						{
+							this.SendPacket(qD.socket, qD.index, 0x00, new DataBuffer());
+						}
 					}
 				}
 			}
