@@ -38,7 +38,7 @@ namespace IxvirenServer
             ServerPluginSystem.Functions.CreateFolderIfNotExist(System.IO.Path.Combine(Environment.CurrentDirectory, "Files"));
             ServerPluginSystem.Functions.CreateFolderIfNotExist(System.IO.Path.Combine(Environment.CurrentDirectory, "Servers"));
             LoadPlugins();
-            ucListView1.SetStatus(string.Format("Servers"));
+            ucListView1.SetStatus("Servers");
             ucListView1.lstView.Columns[0].Text = "Server";
             ucListView1.lstView.Columns[1].Text = "Users";
             ServersUpdate(false);

@@ -36,10 +36,7 @@ namespace ServerPluginSystem
                         Type[] interfaces = type.GetInterfaces();
                         if (interfaces.Contains(typeof(T)))
                         {
-                            object obj = Activator.CreateInstance(type);
-                            T tObj = (T)obj;
-                            
-                            Plugins.Add(tObj);
+                            Plugins.Add((T)Activator.CreateInstance(type));
                         }
                     }
 

@@ -297,7 +297,7 @@ namespace SocketLibrary
 
             if (m_IpData.ContainsKey(ip))
             {
-                ipdata = (IpData)m_IpData[ip];
+                ipdata = m_IpData[ip];
                 ipdata.AddConnectAttempt(CurrentCycle);
                 ipdata.Sockets.Add(socket);
                 ipdata.CurrentConnections += 1;
@@ -359,7 +359,7 @@ namespace SocketLibrary
             {
                 m_WorkerCallBack = new AsyncCallback(OnDataReceived);
             }
-            IpData ip = (IpData)m_IpData[RemoteIP(sckPck.socket)];
+            IpData ip = m_IpData[RemoteIP(sckPck.socket)];
             if (ip.CurrentConnections > this.MaxConnections)
             {
                 if (this.MaxConnectionsPacket != null)
@@ -402,7 +402,7 @@ namespace SocketLibrary
                 passClientDisconnected(theSockId.index);
                 return;
             }
-            IpData ip = (IpData)m_IpData[RemoteIP(theSockId.socket)];
+            IpData ip = m_IpData[RemoteIP(theSockId.socket)];
             if (ip.IsIPBanned())
             {
                 theSockId.socket.Close();

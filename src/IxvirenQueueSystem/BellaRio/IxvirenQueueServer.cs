@@ -203,8 +203,7 @@ namespace BellaRio
 				this.Clean(pData.index);
 				return;
 			}
-			QueueData qData = new QueueData();
-			qData = DataList[pData.index];
+			QueueData qData = DataList[pData.index];
 
 			if(!ChannelList.ContainsKey(qData.Channel))
 			{
@@ -225,8 +224,7 @@ namespace BellaRio
 				this.Clean(pData.index);
 				return;
 			}
-			QueueData qData = new QueueData();
-			qData = DataList[pData.index];
+			QueueData qData = DataList[pData.index];
 
 			if(!ChannelList.ContainsKey(qData.Channel))
 			{
@@ -245,8 +243,7 @@ namespace BellaRio
 				this.Clean(pData.index);
 				return;
 			}
-			QueueData qData = new QueueData();
-			qData = DataList[pData.index];
+			QueueData qData = DataList[pData.index];
 
 			if(!ChannelList.ContainsKey(qData.Channel))
 			{
