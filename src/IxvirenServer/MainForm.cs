@@ -62,10 +62,10 @@ namespace IxvirenServer
                 ListViewItem lvi = new ListViewItem();
                 lvi.Name = s.m_Id;
                 lvi.Text = s.m_Id;
-                ListViewItem.ListViewSubItem server = new ListViewItem.ListViewSubItem();
-                server.Text = s.m_Server.WorkerSockets.Count.ToString();
-                server.Name = s.m_Server.WorkerSockets.Count.ToString();
-                lvi.SubItems.Add(server);
+                ListViewItem.ListViewSubItem users = new ListViewItem.ListViewSubItem();
+                users.Text = s.m_Server.WorkerSockets.Count.ToString();
+                users.Name = s.m_Server.WorkerSockets.Count.ToString();
+                lvi.SubItems.Add(users);
                 if (update)
                     ucListView1.UpdateItem(lvi);
                 else
