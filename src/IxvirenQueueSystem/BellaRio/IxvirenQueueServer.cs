@@ -162,13 +162,6 @@ namespace BellaRio
 			}
 
 			bool result = qData.IsOps && q.CanJoin(password);
-			if(!qData.IsOps)
-			{
-				if(result)
-				{
-					result = false;
-				}
-			}
 
 			DataBuffer dBuffer = new DataBuffer();
 			dBuffer.InsertBoolean(result);
